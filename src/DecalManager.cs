@@ -1,0 +1,7 @@
+using UnityEngine;
+using branoren;
+
+public class DecalManager : ObjectManager
+{
+
+}

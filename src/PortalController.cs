@@ -1,0 +1,20 @@
+using UnityEngine;
+
+[AddComponentMenu("Scripts/Tower/PortalController")]
+public class PortalController: SkyscraperElement 
+{
+	public void OnTriggerEnter (Collider collider)
+	{
+		// Kills the player, with delay, unless a MagicDrink or Rocket is active.
+		if (collider.CompareTag("Player"))
+		{
+			PlayerController player = collider.GetComponent<PlayerController>();
+			
+			if(player.activeBonus != BonusController.Type.MagicDrink && 
+			   player.activeBonus != BonusController.Type.Rocket)
+			{
+				player.die(true);
+			}
+		}
+	}
+}
