@@ -10,6 +10,14 @@ public class ObjectBase : branoren.MonoBehaviourProxy
 	public const int STATE_CULLED = 101;
 	public const int STATE_ACTIVATED = 102;
 
+	/// <summary>
+	/// State codes by name; an object on its way back to the pool is culled.
+	/// </summary>
+	public class State
+	{
+		public const int REMOVE = STATE_CULLED;
+	}
+
 	int _state = STATE_DEFAULT;
 	public virtual int state
 	{

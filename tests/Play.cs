@@ -1,0 +1,45 @@
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the program afresh for a test, on the example's levels: a new process as far as the
+/// engine and the game's settings go.
+/// </summary>
+static class Play
+{
+	public static void launch(int level, RuntimePlatform platform = RuntimePlatform.LinuxPlayer, string prefs = null)
+	{
+		fresh(platform);
+		Engine.UsePrefs(prefs);
+		Engine.LoadLevel(level);
+		Engine.Run(1);
+	}
+
+	/// <summary>
+	/// Level 1 after the settings were read, with the tutorial done, once the overlay has faded out.
+	/// </summary>
+	public static PlayerController climb(RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
+	{
+		fresh(platform);
+		SettingManager.init(1.2f);
+		SettingManager.tutorialEnabled = false;
+		Engine.LoadLevel(1);
+		Engine.Run(70);
+		return Engine.Find<PlayerController>();
+	}
+
+	static void fresh(RuntimePlatform platform)
+	{
+		Engine.Reset();
+		Engine.platform = platform;
+		Engine.Seed(7);
+		Levels.register();
+		SettingManager.initialized = false;
+		SettingManager.firstSession = true;
+		SettingManager.fxEnabled = SettingManager.musicEnabled = SettingManager.soundEnabled = SettingManager.tutorialEnabled = true;
+		SettingManager.score = SettingManager.scoreBonus = SettingManager.scoreBonusThershold = SettingManager.scoreDemoLimiter = 0;
+		SettingManager.playerLastName = string.Empty;
+	}
+}
