@@ -391,6 +391,7 @@ public class MainMenu : MenuBase {
 	public void highScoresButtonClick() {
 		Console.trace ("Social.ShowLeaderboardUI()");
 		hideSubMenus ();
+		currentPage = Page.HighScores;
 		title = "High Scores";
 		highScoresTransform.gameObject.SetActive (true);
 
@@ -430,6 +431,7 @@ public class MainMenu : MenuBase {
 
 	public void optionsButtonClick() {
 		hideSubMenus ();
+		currentPage = Page.Options;
 		title = "Options";
 		optionsTransform.gameObject.SetActive(true);
 
@@ -521,6 +523,7 @@ public class MainMenu : MenuBase {
 
 	public void aboutButtonClick() {
 		hideSubMenus();
+		currentPage = Page.About;
 		title = "About";
 		
 		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
@@ -547,14 +550,14 @@ public class MainMenu : MenuBase {
 	}
 
 	public void Update() {
-		// Escape only changes currentPage from About, HighScores or Options; the panels shown are
-		// not switched here.
+		// Escape on About, HighScores or Options returns to the main page.
 		if(Input.GetKeyDown(KeyCode.Escape)) {
 			switch(currentPage) {
 				case Page.About:
 				case Page.HighScores:
 				case Page.Options: {
 					currentPage = Page.Main;
+					mainMenuButtonClick(true);
 					break;
 				}
 			}

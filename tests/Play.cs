@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -41,5 +42,23 @@ static class Play
 		SettingManager.fxEnabled = SettingManager.musicEnabled = SettingManager.soundEnabled = SettingManager.tutorialEnabled = true;
 		SettingManager.score = SettingManager.scoreBonus = SettingManager.scoreBonusThershold = SettingManager.scoreDemoLimiter = 0;
 		SettingManager.playerLastName = string.Empty;
+	}
+
+	/// <summary>
+	/// A child of the level's canvas, by its path.
+	/// </summary>
+	public static Transform ui(string path)
+	{
+		return Engine.Find<MenuBase>().transform.Find(path);
+	}
+
+	public static string text(string path)
+	{
+		return ui(path).GetComponent<Text>().text;
+	}
+
+	public static bool shown(string path)
+	{
+		return ui(path).gameObject.activeInHierarchy;
 	}
 }

@@ -136,7 +136,7 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Frame(1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60));
         }
 
-        /// <summary>One frame: Start, the fixed steps with physics, Update, LateUpdate, audio, OnGUI, then a level load.</summary>
+        /// <summary>One frame: Start, the fixed steps with physics, Update, LateUpdate, audio, OnGUI and gizmos, then a level load.</summary>
         public static void Frame(float step)
         {
             Time.unscaledDeltaTime = step;
@@ -159,6 +159,7 @@ namespace UnityEngine
             Broadcast("LateUpdate");
             AudioSource.Tick(step);
             Broadcast("OnGUI");
+            Broadcast("OnDrawGizmos");
             ClearFrameInput();
             if (pendingLevel >= 0)
             {
