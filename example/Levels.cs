@@ -104,7 +104,7 @@ public static class Levels
 
 		GameObject player = make("player", tower, typeof(PlayerController), typeof(Rigidbody), typeof(Collider));
 		player.tag = "Player";
-		player.transform.localPosition = new Vector3(0, 3.6f, 0);
+		player.transform.localPosition = new Vector3(0, 0.6f, 0);
 		player.GetComponent<Rigidbody>().useGravity = false;
 		player.GetComponent<Rigidbody>().mass = 5f;
 		player.GetComponent<Collider>().size = new Vector3(0.8f, 0.8f, 1f);
@@ -116,7 +116,7 @@ public static class Levels
 		make("particleRocket", avatar, typeof(ParticleSystem));
 
 		GameObject collector = make("objectCollector", tower, typeof(ObjectCollector), typeof(Collider));
-		collector.transform.localPosition = new Vector3(0, -4, 0);
+		collector.transform.localPosition = new Vector3(0, -7, 0);
 		box(collector, new Vector3(0, 4, 0), new Vector3(30, 14, 10), true);
 		make("obstacles", tower);
 

@@ -31,9 +31,9 @@ public class CloudManager : ObjectManager
 
 	public void Start()
 	{
-		for (int i=0; i < transform.childCount; i++)
+		while (transform.childCount > 0)
 		{
-			Transform child = transform.GetChild(i);
+			Transform child = transform.GetChild(0);
 			ObjectPool.poolInstance(child.gameObject);
 		}
 		

@@ -83,7 +83,7 @@ public class FallingManager : ObjectManager
 			
 			FallingController c = obstacle.GetComponent<FallingController>();
 			
-			string obstacleString = "<obstacle type=\"" + c + "\" pos=\"" + obstacle.localPosition + "\" rot=\"" + obstacle.localRotation + "\" vel=\"" + obstacle.GetComponent<Rigidbody>().velocity + "\"</item>\n";
+			string obstacleString = "<obstacle type=\"" + c + "\" pos=\"" + obstacle.localPosition + "\" rot=\"" + obstacle.localRotation + "\" vel=\"" + obstacle.GetComponent<Rigidbody>().velocity + "\"></obstacle>\n";
 			result += obstacleString;
 		}
 		

@@ -123,6 +123,7 @@ public class PauseMenu : MenuBase
 		set 
 		{	
 			AudioListener.pause = value;
+			SkyscraperController.instance.pause = value;
 			
 			if (value)
 			{
@@ -219,6 +220,7 @@ public class PauseMenu : MenuBase
 		hideSubMenus();
 		
 		title = "Tutorial";
+		currentPage = Page.Tutorial;
 		titleTransform.gameObject.SetActive(true);
 		tutorialTransform.gameObject.SetActive(true);
 		
@@ -252,6 +254,7 @@ public class PauseMenu : MenuBase
 			SettingManager.tutorialEnabled = false;
 			SettingManager.firstSession = false;
 			
+			currentPage = Page.Main;
 			showGameMenu();
 			
 			if (!SoundPlayer.instance.isPlaying("mainTheme"))

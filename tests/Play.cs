@@ -19,13 +19,14 @@ static class Play
 	}
 
 	/// <summary>
-	/// Level 1 after the settings were read, with the tutorial done, once the overlay has faded out.
+	/// Level 1 after the menu has read the settings, once the overlay has faded out; without the
+	/// tutorial unless asked for.
 	/// </summary>
-	public static PlayerController climb(RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
+	public static PlayerController climb(RuntimePlatform platform = RuntimePlatform.LinuxPlayer, bool tutorial = false)
 	{
 		fresh(platform);
 		SettingManager.init(1.2f);
-		SettingManager.tutorialEnabled = false;
+		SettingManager.tutorialEnabled = tutorial;
 		Engine.LoadLevel(1);
 		Engine.Run(70);
 		return Engine.Find<PlayerController>();
