@@ -20,7 +20,7 @@ static class Play
 
 	/// <summary>
 	/// Level 1 after the menu has read the settings, once the overlay has faded out; without the
-	/// tutorial unless asked for.
+	/// tutorial unless asked for, and with no hazards near the player yet.
 	/// </summary>
 	public static PlayerController climb(RuntimePlatform platform = RuntimePlatform.LinuxPlayer, bool tutorial = false)
 	{
@@ -28,14 +28,27 @@ static class Play
 		SettingManager.init(1.2f);
 		SettingManager.tutorialEnabled = tutorial;
 		Engine.LoadLevel(1);
-		Engine.Run(70);
+		calm(70);
 		return Engine.Find<PlayerController>();
+	}
+
+	/// <summary>
+	/// Runs frames with the score held at 0, so that the rows built meanwhile hold no hazards.
+	/// </summary>
+	public static void calm(int frames)
+	{
+		for (int i = 0; i < frames; i++)
+		{
+			SettingManager.score = 0;
+			Engine.Run(1);
+		}
 	}
 
 	static void fresh(RuntimePlatform platform)
 	{
 		Engine.Reset();
 		Engine.platform = platform;
+		Engine.SetScreen(1080, 1920);
 		Engine.Seed(7);
 		Levels.register();
 		SettingManager.initialized = false;
