@@ -132,15 +132,17 @@ public class InAppPurchaseMenu : MenuBase {
 	}
 
 	public void continueButtonClick() {
-
+		storeKitEventListener.dispatchEvent(new InAppPurchaseEvent(InAppPurchaseEvent.UPGRADE_ERROR));
 	}
 
 	public void restoreButtonClick() {
-
+		if(StoreKit.Restore()) storeKitEventListener.dispatchEvent(new InAppPurchaseEvent(InAppPurchaseEvent.UPGRADE_COMLETE));
+		else showAlert("Nothing to restore.", true);
 	}
 
 	public void upgradeButtonClick() {
-
+		if(StoreKit.Buy()) storeKitEventListener.dispatchEvent(new InAppPurchaseEvent(InAppPurchaseEvent.UPGRADE_COMLETE));
+		else showAlert("The upgrade was not bought.", true);
 	}
 	#endregion
 }

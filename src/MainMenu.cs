@@ -497,6 +497,11 @@ public class MainMenu : MenuBase {
 	}
 	
 	public void restoreButtonClick() {
+		// A restored upgrade turns the demo limit off, as a purchase does.
+		if(StoreKit.Restore()) {
+			SettingManager.scoreDemoLimiter = -1.0f;
+			SettingManager.flush();
+		}
 	}
 
 	public void resetButtonClick() {

@@ -56,6 +56,7 @@ static class Play
 		SettingManager.fxEnabled = SettingManager.musicEnabled = SettingManager.soundEnabled = SettingManager.tutorialEnabled = true;
 		SettingManager.score = SettingManager.scoreBonus = SettingManager.scoreBonusThershold = SettingManager.scoreDemoLimiter = 0;
 		SettingManager.playerLastName = string.Empty;
+		StoreKit.paid = false;
 	}
 
 	/// <summary>
