@@ -33,6 +33,16 @@ static class Play
 	}
 
 	/// <summary>
+	/// A scene of the test's own, built by the given code as a level of its own and loaded.
+	/// </summary>
+	public static void scene(System.Action build)
+	{
+		fresh(RuntimePlatform.LinuxPlayer);
+		Engine.Register(9, build);
+		Engine.LoadLevel(9);
+	}
+
+	/// <summary>
 	/// Runs frames with the score held at 0, so that the rows built meanwhile hold no hazards.
 	/// </summary>
 	public static void calm(int frames)

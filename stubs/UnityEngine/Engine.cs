@@ -33,6 +33,7 @@ namespace UnityEngine
         {
             Unload();
             pendingLevel = -1;
+            fixedTime = 0;
             Time.timeScale = 1;
             Time.time = 0;
             AudioListener.volume = 1;
