@@ -62,6 +62,7 @@ public static class Levels
 			entry(element("Element_1"), 40),
 			entry(element("Element_2"), 8),
 			entry(element("Element_4"), 16),
+			// The balcony carries a spring, and a hole is a portal too.
 			entry(element("Balcony", typeof(SpringController)), 6),
 			entry(element("Drawer", typeof(GlassController)), 6),
 			entry(element("Hole", typeof(HoleController), typeof(PortalController)), 4),
