@@ -244,7 +244,8 @@ public static class Levels
 		if (type == typeof(SkyscraperCautionRow))
 		{
 			box(go, new Vector3(4, 1.25f, 0), new Vector3(10, 2.5f, 2), true);
-			make("cautionLine", go);
+			// The line is solid, just above the trigger: an unpaid player stays under it.
+			box(make("cautionLine", go), new Vector3(4, 2.75f, 0), new Vector3(12, 0.5f, 2), false);
 		}
 		return go;
 	}

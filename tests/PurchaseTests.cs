@@ -16,7 +16,7 @@ public class PurchaseTests
 
 	/// <summary>
 	/// Climbs past the demo limit with a shield on, and moves the player into the caution row that
-	/// the tower adds.
+	/// the tower adds, with the collector the usual distance below.
 	/// </summary>
 	static PlayerController reachLimit()
 	{
@@ -27,8 +27,24 @@ public class PurchaseTests
 		Transform caution = SkyscraperController.instance.prevRow.transform;
 		Assert.Equal("RowCaution", caution.name);
 		player.transform.position = caution.position + new Vector3(4, 1.25f, 0);
+		SkyscraperController.instance.objectCollector.position = player.transform.position - new Vector3(0, 7.6f, 0);
 		Engine.Frame(0.02f);
 		return player;
+	}
+
+	/// <summary>
+	/// Runs the climb on after an unpaid answer: the player stays under the caution line until the
+	/// tower's collector catches up, and level 0 opens.
+	/// </summary>
+	static void heldUntilTheClimbEnds(PlayerController player)
+	{
+		float line = SkyscraperController.instance.prevRow.transform.Find("cautionLine").GetComponent<Collider>().min.y;
+		for (int i = 0; i < 400 && player; i++)
+		{
+			Assert.True(player.transform.position.y + 0.4f <= line);
+			Engine.Run(1);
+		}
+		Assert.NotNull(Engine.Find<MainMenu>());
 	}
 
 	static float alpha(int slide)
@@ -57,17 +73,18 @@ public class PurchaseTests
 	}
 
 	[Fact]
-	public void backCancelsAndTheClimbGoesOnWithoutTheBonus()
+	public void backCancelsAndThePlayerIsHeldUnderTheLineUntilTheClimbEnds()
 	{
 		PlayerController player = reachLimit();
 		menu.backButtonClick();
 		Assert.False(Play.shown("InAppPurchasePanel") || menu.enabled);
 		Assert.Equal(1, Time.timeScale);
 		Assert.Equal(BonusController.Type.None, player.activeBonus);
+		heldUntilTheClimbEnds(player);
 	}
 
 	[Fact]
-	public void upgradeAndRestoreUnpaidEndInTheErrorPath()
+	public void upgradeAndRestoreUnpaidEndInTheErrorPathAndTheLineHolds()
 	{
 		for (int i = 0; i < 2; i++)
 		{
@@ -82,18 +99,22 @@ public class PurchaseTests
 			Assert.Equal(BonusController.Type.None, player.activeBonus);
 			Assert.Equal(1250f, SettingManager.scoreDemoLimiter);
 			Assert.True(SkyscraperController.instance.prevRow.transform.Find("cautionLine").gameObject.activeSelf);
+			heldUntilTheClimbEnds(player);
 		}
 	}
 
 	[Fact]
 	public void upgradePaidTurnsTheLimitOffForGood()
 	{
-		reachLimit();
+		PlayerController player = reachLimit();
 		StoreKit.paid = true;
 		menu.upgradeButtonClick();
 		Assert.False(Play.shown("InAppPurchasePanel"));
 		Assert.Equal(1, Time.timeScale);
-		Assert.False(SkyscraperController.instance.prevRow.transform.Find("cautionLine").gameObject.activeSelf);
+		Transform caution = SkyscraperController.instance.prevRow.transform;
+		Assert.False(caution.Find("cautionLine").gameObject.activeSelf);
+		Play.calm(120);
+		Assert.True(player.transform.position.y > caution.position.y + 3);
 		SettingManager.initialized = false;
 		SettingManager.init(1.2f);
 		Assert.Equal(-1f, SettingManager.scoreDemoLimiter);

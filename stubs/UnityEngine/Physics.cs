@@ -1,6 +1,7 @@
 // A plain stand-in for the Unity engine, written for this project: rigidbodies moved by their
 // forces and velocities, box colliders that report where they overlap, rays, and the camera that
-// casts them. There is no collision response.
+// casts them. The one collision response is that a body's solid box is kept out of the solid boxes
+// of objects without a Rigidbody.
 using System;
 using System.Collections.Generic;
 
@@ -80,30 +81,39 @@ namespace UnityEngine
         internal static readonly List<(Collider, Collider)> contacts = new List<(Collider, Collider)>();
 
         /// <summary>
-        /// Moves the bodies, then tells both sides of every pair of boxes that overlap, where at least
-        /// one has a Rigidbody: OnTriggerEnter, Stay and Exit when one is a trigger, otherwise
+        /// Moves the bodies, each axis in turn, where a move that would take a body's solid box into the
+        /// solid box of an object without a Rigidbody is undone and the body's velocity on that axis
+        /// set to 0. Then tells both sides of every pair of boxes that overlap, where at least one has
+        /// a Rigidbody: OnTriggerEnter, Stay and Exit when one is a trigger, otherwise
         /// OnCollisionEnter. A pair that ends because one side was switched off hears nothing.
         /// </summary>
         internal static void Step(float dt)
         {
             var colliders = new List<Collider>();
+            var bodies = new List<Rigidbody>();
             foreach (GameObject go in Engine.Objects)
             {
                 if (!go.activeInHierarchy) continue;
                 foreach (Component component in go.components)
                 {
-                    if (component is Rigidbody body)
-                    {
-                        if (body.useGravity) body.velocity += gravity * dt;
-                        body.transform.position += body.velocity * dt;
-                        float speed = body.angularVelocity.magnitude;
-                        if (speed > 0) body.transform.rotation = Quaternion.AngleAxis(speed * dt * Mathf.Rad2Deg, body.angularVelocity) * body.transform.rotation;
-                    }
-                    else if (component is Collider collider && collider.enabled)
-                    {
-                        colliders.Add(collider);
-                    }
+                    if (component is Rigidbody body) bodies.Add(body);
+                    else if (component is Collider collider && collider.enabled) colliders.Add(collider);
                 }
+            }
+            List<Collider> walls = colliders.FindAll(wall => !wall.isTrigger && wall.GetComponent<Rigidbody>() == null);
+            foreach (Rigidbody body in bodies)
+            {
+                if (body.useGravity) body.velocity += gravity * dt;
+                Collider box = body.GetComponent<Collider>();
+                bool solid = box != null && box.enabled && !box.isTrigger;
+                foreach (Vector3 axis in new[] { Vector3.right, Vector3.up, Vector3.forward })
+                {
+                    Vector3 move = axis * Vector3.Dot(body.velocity, axis) * dt;
+                    if (solid && walls.Exists(wall => !Overlap(box.min, box.max, wall) && Overlap(box.min + move, box.max + move, wall))) body.velocity -= axis * Vector3.Dot(body.velocity, axis);
+                    else body.transform.position += move;
+                }
+                float speed = body.angularVelocity.magnitude;
+                if (speed > 0) body.transform.rotation = Quaternion.AngleAxis(speed * dt * Mathf.Rad2Deg, body.angularVelocity) * body.transform.rotation;
             }
             var now = new List<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
@@ -163,9 +173,11 @@ namespace UnityEngine
             }
         }
 
-        static bool Overlap(Collider a, Collider b)
+        static bool Overlap(Collider a, Collider b) => Overlap(a.min, a.max, b);
+
+        static bool Overlap(Vector3 minA, Vector3 maxA, Collider b)
         {
-            Vector3 minA = a.min, maxA = a.max, minB = b.min, maxB = b.max;
+            Vector3 minB = b.min, maxB = b.max;
             return minA.x < maxB.x && minB.x < maxA.x && minA.y < maxB.y && minB.y < maxA.y && minA.z < maxB.z && minB.z < maxA.z;
         }
 
