@@ -50,6 +50,8 @@ public static class Program
 				break;
 			}
 		}
+		// Quitting, or the end of the input, shuts the level down as the engine does on quitting.
+		Engine.Unload();
 		return 0;
 	}
 
@@ -65,6 +67,8 @@ public static class Program
 			case "type": ((InputField)Engine.Find(typeof(InputField))).text = line.Substring(4).Trim(); break;
 			case "touch": Engine.Touch((TouchPhase)Enum.Parse(typeof(TouchPhase), words[1]), number(words[2]), number(words[3])); break;
 			case "tilt": Engine.Tilt(new Vector3(number(words[1]), number(words[2]), number(words[3]))); break;
+			case "background": Engine.Pause(true); break;
+			case "foreground": Engine.Pause(false); break;
 			default: click(words); break;
 		}
 	}

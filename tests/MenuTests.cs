@@ -165,15 +165,23 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void quitFadesInThenQuits()
+	public void quitFadesInThenQuitsAndSaves()
 	{
-		Play.launch(0);
+		string prefs = Path.GetTempFileName();
+		File.Delete(prefs);
+		Play.launch(0, RuntimePlatform.LinuxPlayer, prefs);
 		Engine.Run(40);
+		menu.optionsButtonClick();
+		menu.fxButtonClick();
 		menu.quitGameButtonClick();
 		Engine.Run(20);
 		Assert.False(Engine.quitCalled);
 		Engine.Run(20);
 		Assert.True(Engine.quitCalled);
+		Assert.False(File.Exists(prefs));
+		Engine.Unload();
+		Assert.Contains("fx 0", File.ReadAllText(prefs));
+		File.Delete(prefs);
 	}
 
 	[Fact]

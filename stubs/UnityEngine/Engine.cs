@@ -109,7 +109,8 @@ namespace UnityEngine
             foreach (Component component in all) Sync(component);
         }
 
-        static void Unload()
+        /// <summary>Shuts the current level down, as a level change or the program quitting does: OnDisable, then OnDestroy, to each live component.</summary>
+        public static void Unload()
         {
             List<Component> all = Components();
             foreach (Component component in all)
