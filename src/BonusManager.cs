@@ -35,9 +35,11 @@ public class BonusManager : ObjectManager
 	/// <param name="containsStar">If set to <c>true</c> game contains star bonus.</param>
 	public GameObject createObject(bool containsStar)
 	{
-		// probability gates whether anything spawns; probabilityScale then chooses which prefab.
+		// probability gates whether anything spawns; a star is given when one is asked for, and
+		// probabilityScale chooses otherwise. prefabList follows BonusController.Type's order.
 		if (UnityEngine.Random.value < probability)
 		{
+			if (containsStar) return branoren.ObjectPool.getInstance(prefabList[(int)BonusController.Type.Star]);
 			return addItem();
 		}
 		else

@@ -23,8 +23,8 @@ public class FallingController : ObjectBase
 		{
 			_counter = 0;
 
-			// Picks clip 1, 2 or 3, because Random.value stays below 1.
-			var r = (int)(Random.value * 3) + 1;
+			// Picks clip 1, 2 or 3; the integer range leaves out its maximum.
+			var r = Random.Range(1, 4);
 			SoundPlayer.instance.play("fallingObjectHit_0" + r, false, "sound");
 		}
 	}

@@ -228,7 +228,8 @@ public class MaterialSprite : MonoBehaviour
 		_frame = new Vector2(width * xOffset, 1 - (height * (yOffset+1)));
 		
 		// In play mode, reading renderer.material yields a per-renderer copy. In edit mode a new
-		// Material copy is set as sharedMaterial, so the atlas asset itself is not modified.
+		// Material copy is set as sharedMaterial, so the atlas asset itself is not modified; the
+		// previous copy is destroyed, so copies don't pile up frame after frame.
 		if (Application.isPlaying)
 		{
 			if (atlas != null)
@@ -241,6 +242,7 @@ public class MaterialSprite : MonoBehaviour
 		{
 			if (atlas != null)
 			{
+				if (material != null) DestroyImmediate(material);
 				GetComponent<Renderer>().sharedMaterial = new Material(atlas);
 				material = GetComponent<Renderer>().sharedMaterial;
 			}

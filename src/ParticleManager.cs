@@ -25,8 +25,8 @@ public class ParticleManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// name is the pool key and the pooled object must have a ParticleSystem. Each call appends to
-	/// particleList, and nothing here removes entries.
+	/// name is the pool key and the pooled object must have a ParticleSystem. Each system is listed
+	/// once, so pooled instances that are reused don't pile up in particleList.
 	/// </summary>
 	public Transform play(string name)
 	{
@@ -35,7 +35,7 @@ public class ParticleManager : MonoBehaviour
 		ps = result.transform.GetComponent<ParticleSystem>();
 		
 		ps.transform.parent = transform;
-		particleList.Add(ps);
+		if (!particleList.Contains(ps)) particleList.Add(ps);
 		
 		return result.transform;
 	}

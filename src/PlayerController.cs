@@ -623,6 +623,7 @@ public class PlayerController : ObjectBase
 
 		// Distance counts only the vertical gap; it drives the animator speed above 2.5.
 		_targetPosition.x = 0.0f;
+		_targetPosition.z = 0.0f;
 		position.x = 0.0f;
 		position.z = 0.0f;
 		

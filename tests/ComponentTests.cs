@@ -171,6 +171,10 @@ public class ComponentTests
 		Assert.False(first.activeSelf);
 		Assert.Throws<UnityException>(() => pool.poolObject(first));
 		Assert.Same(first, pool.getObjectByName("Spark"));
+		ObjectPoolExt.poolInstance(first);
+		pool.enabled = false;
+		pool.enabled = true;
+		Assert.Same(first, ObjectPoolExt.getInstance("Spark"));
 		Assert.Throws<UnityException>(() => pool.getObjectByName("Smoke"));
 		Assert.Equal("Spark", pool.getAssetByIndex(0).name);
 		Assert.Throws<UnityException>(() => new GameObject("second", typeof(ObjectPoolExt)));
@@ -199,6 +203,9 @@ public class ComponentTests
 		Time.timeScale = 1;
 		Engine.Frame(0.6f);
 		Assert.False(sparks.gameObject.activeSelf);
+		ObjectPool.instance.enabled = false;
+		ObjectPool.instance.enabled = true;
+		Assert.Same(sparks, ParticleManager.instance.play("Sparks"));
 	}
 
 	[Fact]

@@ -173,11 +173,14 @@ public class MenuTests
 		Engine.Run(40);
 		menu.optionsButtonClick();
 		menu.fxButtonClick();
+		int completes = 0;
+		ScreenOverlay.instance.addEventListener(CustomEvent.COMPLETE, e => completes++);
 		menu.quitGameButtonClick();
 		Engine.Run(20);
 		Assert.False(Engine.quitCalled);
 		Engine.Run(20);
 		Assert.True(Engine.quitCalled);
+		Assert.Equal(1, completes);
 		Assert.False(File.Exists(prefs));
 		Engine.Unload();
 		Assert.Contains("fx 0", File.ReadAllText(prefs));

@@ -63,6 +63,15 @@ public class RuleTests
 		dispatcher.dispatchEvent(new CustomEvent("change"));
 		Assert.Equal(new string[] { "first", "last" }, calls);
 
+		Function once = null;
+		once = e => { calls.Add("once"); dispatcher.removeEventListener("change", once); };
+		dispatcher.addEventListener("change", once);
+		dispatcher.addEventListener("change", last);
+		calls.Clear();
+		dispatcher.dispatchEvent(new CustomEvent("change"));
+		Assert.Equal(new string[] { "first", "last", "once", "last" }, calls);
+		dispatcher.removeEventListener("change", last);
+
 		dispatcher.removeEventListener("change", first);
 		Assert.True(dispatcher.hasEventListener("change"));
 		dispatcher.removeEventListener("change", last);

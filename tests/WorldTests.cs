@@ -360,6 +360,7 @@ public class WorldTests
 		bonuses.probability = 1;
 		bonuses.probabilityScale = new float[] { 0, 0, 1, 0 };
 		Assert.Equal(BonusController.Type.Rocket, bonuses.createObject(false).GetComponent<BonusController>().type);
+		Assert.Equal(BonusController.Type.Star, bonuses.createObject(true).GetComponent<BonusController>().type);
 		bonuses.probabilityScale = new float[] { 0.5f, 0.3f };
 		Assert.Throws<UnityException>(() => bonuses.Start());
 		bonuses.probability = 0;
@@ -397,6 +398,9 @@ public class WorldTests
 		tweens[0].update(0.5f);
 		tweens[0].update(0.1f);
 		tweens[1].stop();
+		tweens[1].update(0.1f);
+		Assert.Equal(2, completes);
+		tweens[0].update(0.1f);
 		tweens[1].update(0.1f);
 		Assert.Equal(2, completes);
 	}

@@ -21,12 +21,14 @@ namespace branoren
 
 		public void dispatchEvent(CustomEvent customEvent)
 		{
-			for (int i = 0; i < listenerList.Count; i++)
+			// Walks a copy, so a listener that removes itself doesn't cause the next one to be skipped.
+			Function[] listeners = listenerList.ToArray();
+			for (int i = 0; i < listeners.Length; i++)
 			{
 				// Checked before each call, so a listener that stops propagation skips the later
 				// ones.
 				if (customEvent.isDefaultPrevented) return;			
-				listenerList[i](customEvent);
+				listeners[i](customEvent);
 			}
 		}	
 		

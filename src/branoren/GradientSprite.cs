@@ -29,6 +29,9 @@ namespace branoren
 			Material matVertexColor = new Material ("Shader \"Vertex Color Only\"{Subshader{BindChannels{Bind \"vertex\", vertex Bind \"color\", color}Pass{}}}");		
 		
 			GameObject plane = new GameObject("Gradient Plane", typeof(MeshFilter), typeof(MeshRenderer));
+			// Start runs again in the editor, so the plane is never saved with the scene and
+			// planes don't pile up there.
+			plane.hideFlags = HideFlags.DontSaveInEditor;
 		
 			plane.GetComponent<MeshFilter>().mesh = mesh;
 			plane.GetComponent<Renderer>().material = matVertexColor;

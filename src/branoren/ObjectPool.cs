@@ -39,6 +39,8 @@ namespace branoren
         
         public void OnEnable()
         {
+            // Built once, as ObjectPoolExt is; enabling it again keeps the pool.
+            if (containerObject != null) return;
             containerObject = new GameObject("objectPool");
             pool = new Dictionary<string, List<GameObject>>();
             

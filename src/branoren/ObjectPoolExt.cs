@@ -45,8 +45,9 @@ namespace branoren
 
         public void OnEnable ()
         {
-            // OnEnable rebuilds the pool and adds a new container every time it runs. Instances
-            // handed out earlier are no longer tracked.
+            // The pool is built once; enabling it again keeps the container and every instance
+            // it tracks.
+            if (containerObject != null) return;
             containerObject = new GameObject ("objectPool");
             pool = new Dictionary<string, List<GameObject>>();
 

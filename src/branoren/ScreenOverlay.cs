@@ -94,10 +94,11 @@ namespace branoren
 			// Master volume follows the inverse of the overlay opacity.
 			if (_fadeVolume) SoundPlayer.instance.volume = 1.0f - fadeIntensity;
 			
-			// COMPLETE fires every frame while the fade stays fully opaque, since the overlay
-			// stays enabled at 1.
-			if ( fadeIntensity == 0 || fadeIntensity == 1.0f )
+			// COMPLETE fires once, when the fade ends; the overlay stays enabled at 1 to keep the
+			// screen covered, and a listener may start the next fade.
+			if ( fadeDelta != 0 && (fadeIntensity == 0 || fadeIntensity == 1.0f) )
 			{
+				fadeDelta = 0;
 				dispatchEvent( new CustomEvent(CustomEvent.COMPLETE) );
 			}
 

@@ -48,9 +48,11 @@ namespace branoren {
 
         public void Update() {
             // Indexed loop because timers remove themselves from this list during their own
-            // update.
+            // update; the index then steps back, so the next timer is not skipped.
             for (var i = 0; i < timerList.Count; i++) {
-                timerList[i].update(Time.deltaTime);
+                Timer timer = timerList[i];
+                timer.update(Time.deltaTime);
+                if (i < timerList.Count && timerList[i] != timer) i--;
             }
         }
     }

@@ -18,6 +18,11 @@ namespace branoren
         /// Starts in the playing state, so update runs without calling play().
         /// </summary>
         bool _isPlaying = true;
+
+        /// <summary>
+        /// Set once complete is dispatched, so it fires once; play() clears it.
+        /// </summary>
+        bool _isComplete = false;
         
         /// <summary>
         /// Constructor.
@@ -42,6 +47,7 @@ namespace branoren
         public void play()
         {
             _isPlaying = true;
+            _isComplete = false;
         }
         
         public void stop()
@@ -80,9 +86,10 @@ namespace branoren
                     tweenCallback(value);
                 }
             }
-            else
+            else if (!_isComplete)
             {
-                // Also fires while the tween is stopped, not only when it has finished.
+                // Also fires once the tween is stopped, not only when it has finished.
+                _isComplete = true;
                 dispatchEvent(new CustomEvent("complete"));
             }
         }

@@ -8,11 +8,20 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
+    public enum HideFlags
+    {
+        None,
+        DontSaveInEditor
+    }
+
     public class Object
     {
         internal bool destroyed;
 
         public virtual string name { get; set; }
+
+        /// <summary>Kept, not acted on: nothing is saved or shown in an editor here.</summary>
+        public HideFlags hideFlags;
 
         /// <summary>A destroyed object reads as null and as false, as in the engine.</summary>
         public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
@@ -29,6 +38,9 @@ namespace UnityEngine
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name + " (" + GetType().FullName + ")";
+
+        /// <summary>Destroys at once; src/ destroys only materials this way, which hold no components.</summary>
+        public static void DestroyImmediate(Object obj) => obj.destroyed = true;
 
         /// <summary>
         /// Copies the whole hierarchy: a new component of the same type for each, with the fields
