@@ -34,13 +34,13 @@ public class GlassController: SkyscraperElement
 	}
 
 	/// <summary>
-	/// State 100 is the closed state. Every other state set plays the drawer sound.
+	/// STATE_DEFAULT is the closed state. Every other state set plays the drawer sound.
 	/// </summary>
 	public override int state {
 		set {
 			base.state = value;
 			
-			if (state == 100)
+			if (state == STATE_DEFAULT)
 				return;
 			
 			SoundPlayer.instance.play("drawerOpen", false, "sound");
@@ -56,7 +56,7 @@ public class GlassController: SkyscraperElement
 		if (child != null)
 		{
 			child.localPosition = originalPosition;
-			state = 100;
+			state = STATE_DEFAULT;
 			_collider.isTrigger = false;
 		}
 	}
@@ -68,21 +68,21 @@ public class GlassController: SkyscraperElement
 		
 		// The drawer stays closed for interval seconds and open until twice interval, then the
 		// cycle restarts.
-		if(state == 100)
+		if(state == STATE_DEFAULT)
 		{
 			child.localPosition = Vector3.Lerp(child.localPosition, originalPosition, 5.0f*Time.deltaTime);
 			if(counter > interval)
 			{
-				state = 102;
+				state = STATE_ACTIVATED;
 			}
 		}
 		
-		if(state == 102)
+		if(state == STATE_ACTIVATED)
 		{
 			child.localPosition = Vector3.Lerp(child.localPosition, translatePosition, 5.0f*Time.deltaTime);
 			if(counter > interval*2.0f)
 			{
-				state = 100;
+				state = STATE_DEFAULT;
 				counter = 0.0f;
 			}
 		}

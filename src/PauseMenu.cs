@@ -309,7 +309,7 @@ public class PauseMenu : MenuBase
 				}
 			}
 		}
-		else if (Input.GetMouseButtonDown(0))
+		else if (Input.GetMouseButtonDown(MouseButton.LEFT_BUTTON))
 		{
 			pauseGame = !pauseGame;
 		}

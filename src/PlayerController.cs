@@ -372,15 +372,15 @@ public class PlayerController : ObjectBase
 	}
 
 	/// <summary>
-	/// State 101 marks death. A repeated call returns early, so the fade and level reload happen
+	/// STATE_CULLED marks death. A repeated call returns early, so the fade and level reload happen
 	/// only once.
 	/// </summary>
 	public void die (bool delay)
 	{		
-		if(this.state == 101)
+		if(this.state == STATE_CULLED)
 			return;
 		
-		state = 101;
+		state = STATE_CULLED;
 
 		if (activeBonus != BonusController.Type.None)
 			removeBonus(activeBonus);
@@ -489,7 +489,7 @@ public class PlayerController : ObjectBase
 		if(Time.timeScale == 0.0f)
 			return;
 		
-		if(this.state == 101)
+		if(this.state == STATE_CULLED)
 			return;
 		
 		if(tween != null)
@@ -592,7 +592,7 @@ public class PlayerController : ObjectBase
 
 	public void FixedUpdate ()
 	{				
-		if(this.state == 101)
+		if(this.state == STATE_CULLED)
 			return;
 		
 		if (currentBonus == BonusController.Type.MagicDrink || _pushCounter > 0.0f)

@@ -283,15 +283,16 @@ public class SkyscraperController : MonoBehaviour
 			
 		if (tween != null) tween.update(Time.deltaTime);		
 		
-		// State 101 fades music out at 0.5 volume per second, e.g. from 0.3 to silence in 0.6 s.
-		if (player.state == 101)
+		// Once the player is culled, music fades out at 0.5 volume per second, e.g. from 0.3 to
+		// silence in 0.6 s.
+		if (player.state == ObjectBase.STATE_CULLED)
 		{
 			float volume = SoundPlayer.instance.getVolumeByGroup("music");
 			volume = Mathf.Clamp( volume - 0.5f * Time.deltaTime, 0f, 1f);
 			SoundPlayer.instance.setVolumeByGroup("music", volume);
 		}
 						
-		if (player.state != 101 && !PauseMenu.closeGame)
+		if (player.state != ObjectBase.STATE_CULLED && !PauseMenu.closeGame)
 		{			
 			float ethem;
 			
