@@ -81,9 +81,9 @@ public class FallingManager : ObjectManager
 		{
 			Transform obstacle = obstaclesTransform.GetChild(i);
 			
-			FallingController c = obstacle.GetComponent<FallingController>();
+			FallingController fallingController = obstacle.GetComponent<FallingController>();
 			
-			string obstacleString = "<obstacle type=\"" + c + "\" pos=\"" + obstacle.localPosition + "\" rot=\"" + obstacle.localRotation + "\" vel=\"" + obstacle.GetComponent<Rigidbody>().velocity + "\"></obstacle>\n";
+			string obstacleString = "<obstacle type=\"" + fallingController + "\" pos=\"" + obstacle.localPosition + "\" rot=\"" + obstacle.localRotation + "\" vel=\"" + obstacle.GetComponent<Rigidbody>().velocity + "\"></obstacle>\n";
 			result += obstacleString;
 		}
 		

@@ -66,8 +66,8 @@ public class LightController : MonoBehaviour
 
 		// Intensity swings by ±1 around the default once per duration in seconds, scaled by the
 		// fade.
-		var theri = Time.time / duration * 2.0f * Mathf.PI;
-		var cycleIntensity = Mathf.Cos(theri);
+		var phase = Time.time / duration * 2.0f * Mathf.PI;
+		var cycleIntensity = Mathf.Cos(phase);
 		this.GetComponent<Light>().intensity = (defaultIntensity + cycleIntensity) * fadeIntensity;
 	}
 

@@ -343,11 +343,11 @@ public class MainMenu : MenuBase {
 		ScreenOverlay.instance.fadeIn();
 	}
 
-	public void mainMenuButtonClick(bool customEvent) {
+	public void mainMenuButtonClick(bool restoreSleepTimeout) {
 		hideSubMenus ();
 		title = "R-Climber";
 
-		if (customEvent)
+		if (restoreSleepTimeout)
 			Screen.sleepTimeout = SleepTimeout.SystemSetting;
 		
 		mainMenuTransform.gameObject.SetActive(true);
@@ -360,8 +360,8 @@ public class MainMenu : MenuBase {
 		// does the opposite.
 		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			Transform appStoreTransform = mainMenuTransform.FindChild ("AppStoreButton");
-			Transform inputTransform = appStoreTransform.FindChild ("Text");
-			Text _text = inputTransform.GetComponent<Text> ();
+			Transform textTransform = appStoreTransform.FindChild ("Text");
+			Text _text = textTransform.GetComponent<Text> ();
 			_text.text = "Rate\nUs!";
 
 			Transform googlePlayTransform = mainMenuTransform.FindChild ("GooglePlayButton");
@@ -373,8 +373,8 @@ public class MainMenu : MenuBase {
 			appStoreTransform.gameObject.SetActive (false);
 
 			Transform googlePlayTransform = mainMenuTransform.FindChild ("GooglePlayButton");
-			Transform inputTransform = googlePlayTransform.FindChild ("Text");
-			Text _text = inputTransform.GetComponent<Text> ();
+			Transform textTransform = googlePlayTransform.FindChild ("Text");
+			Text _text = textTransform.GetComponent<Text> ();
 			_text.text = "Rate\nUs!";
 		}
 
@@ -397,11 +397,11 @@ public class MainMenu : MenuBase {
 
 		Transform panelTransform = highScoresTransform.FindChild ("Panel");
 
-		bool moreButtonClicked = false;
+		bool scoreHighlighted = false;
 		// With no current score nothing is highlighted; otherwise the first entry equal to the
 		// score is drawn white and later ties stay black.
 		if (SettingManager.score == 0) {
-			moreButtonClicked = true;
+			scoreHighlighted = true;
 		}
 
 		Console.trace ("SettingManager.getScoreCount() = " + SettingManager.getScoreCount());
@@ -414,11 +414,11 @@ public class MainMenu : MenuBase {
 			Transform scoreTextTransform = panelTransform.FindChild ("ScoreText_" + (i + 1));
 			Text nameText = nameTextTransform.GetComponent<Text> ();
 			Text scoreText = scoreTextTransform.GetComponent<Text> ();
-			if(score == SettingManager.score && !moreButtonClicked) {
+			if(score == SettingManager.score && !scoreHighlighted) {
 				nameText.color = Color.white;
 				scoreText.color = Color.white;
 
-				moreButtonClicked = true;
+				scoreHighlighted = true;
 			} else {
 				nameText.color = Color.black;
 				scoreText.color = Color.black;
@@ -435,10 +435,10 @@ public class MainMenu : MenuBase {
 		title = "Options";
 		optionsTransform.gameObject.SetActive(true);
 
-		Transform resetTransform = optionsTransform.FindChild ("RestoreButton");
+		Transform restoreTransform = optionsTransform.FindChild ("RestoreButton");
 		// The RestoreButton is hidden except on iOS, and is not shown again here once hidden.
 		if (Application.platform != RuntimePlatform.IPhonePlayer) {
-			resetTransform.gameObject.SetActive (false);
+			restoreTransform.gameObject.SetActive (false);
 		}
 
 		string fxText;

@@ -103,10 +103,10 @@ public class MermaidController : FallingController
 		Vector3 axis  = Vector3.zero;
 		relativeRotation.ToAngleAxis(out angle, out axis);
 		
-		var angel = Mathf.Sin(Time.timeSinceLevelLoad * 4.0f) * 2;
+		var wobble = Mathf.Sin(Time.timeSinceLevelLoad * 4.0f) * 2;
 		// Damps the tilt back toward the rest rotation, while the Z axis gets a ±2 sine wobble.
 		axis *= -(angle * 4 * Time.deltaTime);
-		axis.z += angel + torqueAngle;
+		axis.z += wobble + torqueAngle;
 		_rigidbody.angularVelocity = Vector3.Lerp(_rigidbody.angularVelocity, axis, 0.05f);
 		
 	}

@@ -410,9 +410,9 @@ public class PlayerController : ObjectBase
 		// the overlay fade-in completes.
 		if(delay)
 		{
-			Timer timer1 = new Timer(1500, 1);
-			timer1.addEventListener("timerComplete", eventDieDelayTimerComplete);
-			timer1.start();
+			Timer dieDelayTimer = new Timer(1500, 1);
+			dieDelayTimer.addEventListener("timerComplete", eventDieDelayTimerComplete);
+			dieDelayTimer.start();
 		} else {
 			eventDieDelayTimerComplete();
 		}

@@ -213,7 +213,7 @@ public class SkyscraperController : MonoBehaviour
 		rowSlider			= level * Mathf.Sin( (score + 2350) / 500.0f) * 1.0f;
 		rowRotator			= level * Mathf.Sin( (score + 1350) / 500.0f) * 1.0f;			
 
-		float balancony		= rowSimple * Mathf.Sin( score / 125.0f ) * 0.4f + 0.08f;
+		float balcony		= rowSimple * Mathf.Sin( score / 125.0f ) * 0.4f + 0.08f;
 		float drawerItem	= rowSimple * Mathf.Sin( (score + 300) / 125.0f ) * 0.4f + 0.08f;
 		float holeItem		= level * 0.08f;			
 		
@@ -224,8 +224,8 @@ public class SkyscraperController : MonoBehaviour
 		if (score < 1200) rowRotator = 0.0f;
 		else rowRotator = Mathf.Clamp(rowRotator, 0, 0.5f);		
 	
-		if ( score < 5) balancony = 0;
-		else balancony = Mathf.Clamp(balancony, 0, 0.5f);
+		if ( score < 5) balcony = 0;
+		else balcony = Mathf.Clamp(balcony, 0, 0.5f);
 		
 		
 		if ( score < 400 ) drawerItem = 0;
@@ -237,14 +237,14 @@ public class SkyscraperController : MonoBehaviour
 		// Empty is always 1; other types are tested separately against their own value, so the
 		// array need not sum to 1.
 		probabilityScale[ SkyscraperElement.EmptyItem ] = 1.0f;
-		probabilityScale[ SkyscraperElement.Balcony ] = balancony;
+		probabilityScale[ SkyscraperElement.Balcony ] = balcony;
 		probabilityScale[ SkyscraperElement.DrawerItem ] = drawerItem;		
 		probabilityScale[ SkyscraperElement.HoleItem ] = holeItem;		
 	}
 		
 	string getItemListXMLDataString()
 	{
-		string timeline = "<itemList>\n";
+		string result = "<itemList>\n";
 		
 		for (int i = 0; i < _itemsTransform.childCount; i++)
 		{
@@ -256,12 +256,12 @@ public class SkyscraperController : MonoBehaviour
 					"<item elements=\"" + row.ToString() + 
 					"\" pos=\"" + child.localPosition + "\">" +
 					"</item>\n";
-				timeline += data;				
+				result += data;				
 			}
 		}
 	
-		timeline += "</itemList>";
-		return timeline;
+		result += "</itemList>";
+		return result;
 	}
 
 	public string toXMLString()
@@ -294,20 +294,20 @@ public class SkyscraperController : MonoBehaviour
 						
 		if (player.state != ObjectBase.STATE_CULLED && !PauseMenu.closeGame)
 		{			
-			float ethem;
+			float bonusPayout;
 			
 			// Pending bonus score is paid out at no more than 0.25 per frame; once spent, the
 			// threshold is reset too.
 			if (SettingManager.scoreBonus > 0.25f) {
-				ethem = 0.25f;
+				bonusPayout = 0.25f;
 				SettingManager.scoreBonus -= 0.25f;
 			} else {
-				ethem = SettingManager.scoreBonus;
+				bonusPayout = SettingManager.scoreBonus;
 				SettingManager.scoreBonus = 0.0f;	
 				SettingManager.scoreBonusThershold = 0.0f;				
 			}			
 				
-			SettingManager.score += Time.deltaTime * player.speed * scoreFactor + ethem;
+			SettingManager.score += Time.deltaTime * player.speed * scoreFactor + bonusPayout;
 		}				
 			
 		updateItem();

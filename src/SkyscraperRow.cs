@@ -56,14 +56,14 @@ public class SkyscraperRow : MonoBehaviour
 	{
 		Console.trace("SkyscrapperRow::addObstacles()");
 		
-		FallingManager firework = SkyscraperController.getFallingManagerInstance();
+		FallingManager fallingManager = SkyscraperController.getFallingManagerInstance();
 
 		for (int i = 0; i < items.Length; i++)
 		{			
 			SkyscraperElement item = items[i];
 			if (item.type == SkyscraperElement.EmptyItem)
 			{				
-				GameObject obj = firework.createObject();
+				GameObject obj = fallingManager.createObject();
 				if (obj)
 				{
 					Vector3 p = item.transform.position;

@@ -64,8 +64,7 @@ public class SkyscraperRowCompound : SkyscraperRow
 					{
 						hasBonus = true;
 		
-						Vector3 p = SkyscraperElement.itemSize;
-						Vector3 start = new Vector3(p.x * i, SkyscraperElement.itemSize.y / 2, 0.3f);
+						Vector3 start = new Vector3(SkyscraperElement.itemSize.x * i, SkyscraperElement.itemSize.y / 2, 0.3f);
 						
 						obj.transform.parent = transform;
 						obj.transform.localPosition = start;
@@ -98,9 +97,7 @@ public class SkyscraperRowCompound : SkyscraperRow
 
 			prefab.transform.parent = transform;
 			
-			Vector3 p2 = new Vector3(SkyscraperElement.itemSize.x * i, 0, 0);
-			
-			prefab.transform.localPosition = p2;
+			prefab.transform.localPosition = new Vector3(SkyscraperElement.itemSize.x * i, 0, 0);
 			prefab.transform.localRotation = Quaternion.identity;
 			
 			items[i] = prefab.GetComponent<SkyscraperElement>();

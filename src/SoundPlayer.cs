@@ -274,9 +274,9 @@ public class SoundPlayer : MonoBehaviour
     {
         for (int i = 0; i < soundAssetList.Count; ++i)
         {
-            AudioClipProperties index = soundAssetList[i];
+            AudioClipProperties asset = soundAssetList[i];
             
-            if (index.name == id)
+            if (asset.name == id)
             {
                 soundAssetList.RemoveAt(i);
                 return true;
@@ -295,10 +295,10 @@ public class SoundPlayer : MonoBehaviour
     {
         for (int i = 0; i < soundAssetList.Count; ++i)
         {
-            AudioClipProperties index = soundAssetList[i];
-            if (index.name == id)
+            AudioClipProperties asset = soundAssetList[i];
+            if (asset.name == id)
             {
-                return index;
+                return asset;
             }
         }
         
@@ -314,8 +314,8 @@ public class SoundPlayer : MonoBehaviour
     {
         for (int i = 0; i < soundAssetList.Count; ++i)
         {
-            AudioClipProperties index = soundAssetList[i];
-            if (index.name == id)
+            AudioClipProperties asset = soundAssetList[i];
+            if (asset.name == id)
             {
                 return true;
             }
@@ -494,9 +494,9 @@ public class SoundPlayer : MonoBehaviour
         if (soundChannelTable.ContainsKey(id + channelIndex))
         {
             // Apply channel volume.
-            AudioSourceProperties asset = soundChannelTable[id + channelIndex];
+            AudioSourceProperties channel = soundChannelTable[id + channelIndex];
             // Apply
-            asset.volume = volume * getVolumeByGroup(asset.group);
+            channel.volume = volume * getVolumeByGroup(channel.group);
         }
     }
 

@@ -72,10 +72,10 @@ namespace branoren
         {
             for (int i = 0; i < prefabAssetList.Count; ++i)
             {
-                ObjectPoolExtAsset index = prefabAssetList[i];
-                if (index.name == id)
+                ObjectPoolExtAsset asset = prefabAssetList[i];
+                if (asset.name == id)
                 {
-                    return index;
+                    return asset;
                 }
             }
             
