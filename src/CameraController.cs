@@ -33,7 +33,7 @@ public class CameraController : MonoBehaviour
 		soundPlayer = SoundPlayer.instance.transform;
 		parentTransform = transform.parent;
 
-		var aspectRatio = (float)Screen.height / (float)Screen.width;
+		var aspectRatio = (float)Screen.height / Screen.width;
 		Console.trace("Screen.height = " + Screen.height);
 		Console.trace("Screen.width = " + Screen.width);
 		Console.trace("aspectRatio = " + aspectRatio);

@@ -33,7 +33,7 @@ public class Console {
 			// setter throws.
 			Transform scrollRect = value.FindChild("ScrollRect");
 			Transform text = scrollRect.FindChild("Text");
-			_console = text.GetComponent<Text>() as Text;
+			_console = text.GetComponent<Text>();
 		}
 	}
 

@@ -66,10 +66,10 @@ public class InAppPurchaseMenu : MenuBase {
 		if(nextSlideDelay > 1) {
 			// Advances one slide per second and then holds on the last; an empty slide list makes
 			// the index access below throw.
-			currentSlideIndex = (int) Mathf.Clamp(currentSlideIndex + 1, 0, slideList.Count - 1);
+			currentSlideIndex = Mathf.Clamp(currentSlideIndex + 1, 0, slideList.Count - 1);
 			nextSlideDelay = 0f;
 		}
-		Image _slide = (Image) slideList[currentSlideIndex];
+		Image _slide = slideList[currentSlideIndex];
 		Color _color = _slide.color;
 		// Fades alpha in at 2 per second, so a slide is fully shown after half a second.
 		_color.a = Mathf.Clamp01(_color.a + 2f * Time.unscaledDeltaTime);

@@ -63,7 +63,7 @@ public class MainMenu : MenuBase {
 
 			Social.LoadAchievements (onProcessLoadedAchievements);
 			
-			Social.LoadScores ("CgkI97W8sPQTEAIQAQ", new Action<IScore[]>(onProcessLoadedScores));
+			Social.LoadScores ("CgkI97W8sPQTEAIQAQ", onProcessLoadedScores);
 		} else {
 			Console.warning ("Failed to authenticate");
 		}

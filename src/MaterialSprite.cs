@@ -99,7 +99,7 @@ public class MaterialSprite : MonoBehaviour
 		set 
 		{
 			_fps = value;
-			nextFrameDelay = 1f / (float)_fps;
+			nextFrameDelay = 1f / _fps;
 		}
 	}
 	

@@ -93,7 +93,7 @@ public class PauseMenu : MenuBase
 		{
 			// The listener is added only when no fade is running, so repeated clicks during the
 			// fade register it once.
-			ScreenOverlay.instance.addEventListener("complete", new Function(eventScreenFadeEndGameComplete));
+			ScreenOverlay.instance.addEventListener("complete", eventScreenFadeEndGameComplete);
 			ScreenOverlay.instance.fadeIn(); // dispatch event when animation complete
 		}
 	}
@@ -185,7 +185,7 @@ public class PauseMenu : MenuBase
 	
 	private void eventScreenFadeEndGameComplete(CustomEvent customEvent)
 	{
-		ScreenOverlay.instance.removeEventListener("complete", new Function(eventScreenFadeEndGameComplete));	
+		ScreenOverlay.instance.removeEventListener("complete", eventScreenFadeEndGameComplete);	
 		Application.LoadLevel(0);
 	}
 	
