@@ -63,7 +63,7 @@ public static class Program
 			case "frames": Engine.Run(int.Parse(words[1])); break;
 			case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); break;
 			case "axis": Engine.SetAxis(words[1], number(words[2])); break;
-			case "mouse": Engine.PressMouse(0); break;
+			case "mouse": Engine.PressMouse(MouseButton.LEFT_BUTTON); break;
 			case "type": ((InputField)Engine.Find(typeof(InputField))).text = line.Substring(4).Trim(); break;
 			case "touch": Engine.Touch((TouchPhase)Enum.Parse(typeof(TouchPhase), words[1]), number(words[2]), number(words[3])); break;
 			case "tilt": Engine.Tilt(new Vector3(number(words[1]), number(words[2]), number(words[3]))); break;

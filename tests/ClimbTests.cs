@@ -149,13 +149,13 @@ public class ClimbTests
 		Assert.Equal("Paused", Play.text("TitleImage/Text"));
 		Assert.True(Play.shown("PauseMenuPanel") && AudioListener.pause);
 		float score = SettingManager.score;
-		Engine.PressMouse(0);
+		Engine.PressMouse(MouseButton.LEFT_BUTTON);
 		Engine.Run(10);
 		Assert.Equal(score, SettingManager.score);
 		pauseMenu.resumeGameButtonClick();
 		Assert.Equal(1, Time.timeScale);
 		Assert.False(Play.shown("PauseMenuPanel") || AudioListener.pause);
-		Engine.PressMouse(0);
+		Engine.PressMouse(MouseButton.LEFT_BUTTON);
 		Engine.Run(1);
 		Assert.True(pauseMenu.pauseGame);
 		Engine.PressKey(KeyCode.Escape);

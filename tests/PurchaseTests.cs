@@ -67,7 +67,7 @@ public class PurchaseTests
 		Assert.True(alpha(2) > 0.9f && alpha(3) == 0f);
 		Engine.PressKey(KeyCode.Escape);
 		Engine.Run(1);
-		Engine.PressMouse(0);
+		Engine.PressMouse(MouseButton.LEFT_BUTTON);
 		Engine.Run(1);
 		Assert.Equal(0, Time.timeScale);
 	}
